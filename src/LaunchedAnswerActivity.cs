@@ -99,14 +99,14 @@ public class LaunchedAnswerActivity : BaseActivity {
 
     protected override void ActivityUpdate() {
         bool activityOver = true;
-        // Victory fires only when every answer reports answered, whether tapped or missed.
+        // Victory fires once, when every answer reports answered, whether tapped or missed.
         foreach (LaunchedAnswerBehaviour answer in answers) {
             if (!answer.HasBeenAnswered()) {
                 activityOver = false;
             }
         }
 
-        if (activityOver) {
+        if (activityOver && state == ActivityState.PLAYING) {
             Victory();
         }
     }

@@ -12,7 +12,9 @@ public class PauseBehavior : ConfigurationBehavior {
 
 	public void OnReturnToMenu()
 	{		
-		// Removes the level scene's root object before the map is reloaded.
+		// Time runs again on the map; the level scene's root object is removed before the map is
+		// reloaded.
+		Time.timeScale = 1;
 		Destroy(Manifesto.Manager.GameManager.Instance.CurrentScene.GetComponent<SelectLevelSceneManager>().gameObject);
 		Manifesto.Manager.GameManager.Instance.ReloadMap(false);
 	}

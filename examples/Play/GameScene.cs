@@ -78,8 +78,8 @@ namespace Play
         {
             GameObject screen = Inactive(parent, name);
             VictoryScreen victory = screen.AddComponent<VictoryScreen>();
-            Set(victory, "Monica", Child(screen, "Monica"));
-            Set(victory, "Cebola", Child(screen, "Cebola"));
+            Set(victory, "Monica", MapScene.Figure(screen, "Monica", false));
+            Set(victory, "Cebola", MapScene.Figure(screen, "Cebola", false));
             Set(victory, "bonus", Label(screen, "Bonus", "Bonus!").gameObject);
             Set(victory, "fireworks", Animated(screen, "Fireworks").gameObject);
             Set(victory, "bar", Child(screen, "Bar").AddComponent<UIProgressBar>());

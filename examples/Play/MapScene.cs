@@ -112,8 +112,8 @@ namespace Play
         {
             GameObject popup = Host.Prefab(name);
             behaviour = popup.AddComponent<T>();
-            behaviour.musicMark = Child(popup, "MusicMark");
-            behaviour.soundMark = Child(popup, "SoundMark");
+            behaviour.musicMark = Figure(popup, "MusicMark", true);
+            behaviour.soundMark = Figure(popup, "SoundMark", true);
             Set(behaviour, "musicChannel", 0);
             Set(behaviour, "sfxChannel", 1);
             Button(popup, "Music").Wire(behaviour, "MuteMusic");
