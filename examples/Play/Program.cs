@@ -68,6 +68,7 @@ namespace Play
                     break;
                 case "load":
                     Application.LoadLevel(rest);
+                    frames = 2;
                     break;
                 case "pause":
                 case "resume":
