@@ -91,29 +91,23 @@ public class UIAnchor : MonoBehaviour
     public Camera uiCamera;
 }
 
-/// <summary>Lays its active children out in a row of cells from its origin, at start or when asked.</summary>
+/// <summary>Lays its active children out in a row of cells from its origin whenever they change.</summary>
 public class UIGrid : MonoBehaviour
 {
     public float cellWidth = 100f;
-    public float cellHeight = 100f;
-    public bool repositionNow;
-
-    void Start() { Reposition(); }
+    int laidOut = -1;
 
     void Update()
     {
-        if (repositionNow)
-        {
-            repositionNow = false;
-            Reposition();
-        }
+        if (transform.childCount != laidOut) Reposition();
     }
 
-    public void Reposition()
+    void Reposition()
     {
         int i = 0;
         foreach (Transform child in transform)
             if (child.gameObject.activeSelf) child.localPosition = new Vector3(cellWidth * i++, 0, child.localPosition.z);
+        laidOut = transform.childCount;
     }
 }
 

@@ -42,12 +42,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        public Texture mainTexture;
         public Material(Material source)
         {
-            if (source == null) return;
-            name = source.name;
-            mainTexture = source.mainTexture;
+            if (source != null) name = source.name;
         }
     }
 

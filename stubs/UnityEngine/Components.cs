@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
         public Rect rect = new Rect(0, 0, 1, 1);
 
@@ -40,8 +39,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] bool m_Enabled = true;
-        public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
         public int sortingOrder;
 
         /// <summary>The size in the object's own units, before its scale.</summary>
@@ -113,14 +110,12 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public bool useGravity = true;
-        public bool isKinematic;
     }
 
     /// <summary>Moves bodies by their velocity under gravity and reports colliders leaving triggers.</summary>
     public static class Physics
     {
-        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
         static readonly Dictionary<Collider, HashSet<Collider>> inside = new Dictionary<Collider, HashSet<Collider>>();
 
         internal static void Step(float dt)
@@ -135,11 +130,8 @@ namespace UnityEngine
             }
             foreach (Rigidbody body in bodies)
             {
-                if (!body.isKinematic)
-                {
-                    if (body.useGravity) body.velocity = body.velocity + gravity * dt;
-                    body.transform.position = body.transform.position + body.velocity * dt;
-                }
+                body.velocity = body.velocity + gravity * dt;
+                body.transform.position = body.transform.position + body.velocity * dt;
                 Collider own = body.collider;
                 if (own == null || !own.enabled) continue;
                 HashSet<Collider> was;

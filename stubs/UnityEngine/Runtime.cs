@@ -12,12 +12,11 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float timeScale = 1f;
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -102,7 +101,7 @@ namespace UnityEngine
         }
     }
 
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, HideAndDontSave = 7 }
+    public enum HideFlags { None = 0, HideInHierarchy = 1, DontSave = 4, HideAndDontSave = HideInHierarchy | DontSave }
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class YieldInstruction { }

@@ -27,7 +27,6 @@ namespace UnityEngine
         internal static void Frame(float dt)
         {
             frame++;
-            Time.unscaledDeltaTime = dt;
             Time.deltaTime = dt * Time.timeScale;
             time += Time.deltaTime;
             Time.time = (float)time;
@@ -302,7 +301,6 @@ namespace UnityEngine
             GameObject copy = new GameObject(source.name, false);
             copy.activeSelfFlag = source.activeSelfFlag;
             copy.layer = source.layer;
-            copy.tag = source.tag;
             copy.hideFlags = source.hideFlags;
             map[source] = copy;
             map[source.transform] = copy.transform;
