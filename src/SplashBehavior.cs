@@ -8,7 +8,7 @@ public class SplashBehavior : GenericPopup {
     public GameObject label;
 
     void Start () {
-	
+        StartCoroutine(showLabel());
 	}
 	
 	IEnumerator showLabel()
