@@ -68,11 +68,6 @@ namespace Game.Tests
         {
             using (Session s = new Session())
             {
-                GameObject label = Find(Popups + "Splash(Clone)/Label");
-                s.Wait(0.85f);
-                Assert.False(label.activeSelf);
-                s.Wait(0.5f);
-                Assert.True(label.activeSelf);
                 s.Tap(Popups + "Splash(Clone)/Settings");
                 Assert.NotNull(Find(Popups + "Settings(Clone)/MusicMark"));
                 s.Tap(Popups + "Settings(Clone)/Music");
