@@ -245,12 +245,12 @@ namespace UnityEngine
     {
         internal bool started;
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine, null); }
+        public Coroutine StartCoroutine(IEnumerator routine) { return World.StartCoroutine(this, routine); }
         public Coroutine StartCoroutine(string methodName)
         {
             System.Reflection.MethodInfo m = World.FindMethod(GetType(), methodName, 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return World.StartCoroutine(this, (IEnumerator)m.Invoke(this, null), methodName);
+            return World.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
         }
     }
 

@@ -116,7 +116,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal string name;
         internal object waitingOn;
         internal double resumeAt;
         internal int resumeFrame;

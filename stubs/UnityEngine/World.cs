@@ -62,7 +62,7 @@ namespace UnityEngine
             MethodInfo m = FindMethod(c.GetType(), method, 0);
             if (m == null) return;
             object result = Invoke(m, c, null);
-            if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, method);
+            if (result is IEnumerator && c is MonoBehaviour) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
         }
 
         internal static object Invoke(MethodInfo m, object target, object[] args)
@@ -140,14 +140,14 @@ namespace UnityEngine
 
         // ----- coroutines -----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string name)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;
             }
-            Coroutine c = new Coroutine { owner = owner, routine = routine, name = name };
+            Coroutine c = new Coroutine { owner = owner, routine = routine };
             coroutines.Add(c);
             Step(c);
             return c;
@@ -197,7 +197,7 @@ namespace UnityEngine
                     object[] args = m.GetParameters().Length == 0 ? null
                         : new[] { hasValue ? value : (m.GetParameters()[0].ParameterType.IsValueType ? Activator.CreateInstance(m.GetParameters()[0].ParameterType) : null) };
                     object result = Invoke(m, c, args);
-                    if (result is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)result, name);
+                    if (result is IEnumerator) StartCoroutine((MonoBehaviour)c, (IEnumerator)result);
                 }
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + name + " has no receiver!");
