@@ -28,10 +28,8 @@ public class UILabel : UIWidget
     {
         get
         {
-            string[] lines = mText.Split('\n');
-            int longest = 0;
-            foreach (string line in lines) longest = Math.Max(longest, line.Length);
-            return new Vector2(longest * 0.5f, lines.Length);
+            Vector2 size = TextMesh.Measure(mText);
+            return new Vector2(size.x * 0.5f, size.y);
         }
     }
 

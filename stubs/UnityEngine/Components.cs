@@ -62,10 +62,8 @@ namespace UnityEngine
             {
                 TextMesh mesh = GetComponent<TextMesh>();
                 if (mesh == null || string.IsNullOrEmpty(mesh.text)) return Vector3.zero;
-                string[] lines = mesh.text.Split('\n');
-                int longest = 0;
-                foreach (string line in lines) longest = Math.Max(longest, line.Length);
-                return new Vector3(longest * mesh.characterSize * 6, lines.Length * mesh.characterSize * 10, 0);
+                Vector2 size = TextMesh.Measure(mesh.text);
+                return new Vector3(size.x * mesh.characterSize * 6, size.y * mesh.characterSize * 10, 0);
             }
         }
     }
@@ -75,6 +73,15 @@ namespace UnityEngine
         public string text = "";
         public Color color = Color.white;
         public float characterSize = 1f;
+
+        /// <summary>A text's longest line in characters, and its number of lines.</summary>
+        internal static Vector2 Measure(string text)
+        {
+            string[] lines = text.Split('\n');
+            int longest = 0;
+            foreach (string line in lines) longest = Math.Max(longest, line.Length);
+            return new Vector2(longest, lines.Length);
+        }
     }
 
     public class Collider : Component
