@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static Game.Tests.Session;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -7,8 +8,6 @@ namespace Game.Tests
 {
     public class ParserTests
     {
-        static string Chapter(int n) { return Resources.Load<TextAsset>("Caminho#1#_Atividade#" + n + "#").text; }
-
         [Fact]
         public void ActivityIdsAndBarPointsComeFromTheChapterJson()
         {

@@ -10,15 +10,6 @@ namespace Game.Tests
     {
         const string Key = "Caminho#1#_Atividade#1#_Monica";
 
-        static string Chapter(int n) { return Resources.Load<TextAsset>("Caminho#1#_Atividade#" + n + "#").text; }
-
-        static ActivityInfo Parse(int chapter, string id)
-        {
-            ParsedJSONActivityInfo parsed = JsonFx.Json.JsonReader.Deserialize<ParsedJSONActivityInfo>(SimpleJSON.JSON.Parse(Chapter(chapter))["metadata"][id].ToString());
-            parsed.id = id;
-            return ActivityParser.ParseActivity(parsed);
-        }
-
         [Fact]
         public void ALevelTakesItsUnfinishedListedActivitiesInOrderThenFillsAtRandom()
         {

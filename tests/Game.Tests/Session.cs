@@ -104,12 +104,20 @@ namespace Game.Tests
         /// <summary>Gives the running level one activity of the chapter file, as GameLevel does with the chapter's list.</summary>
         public Activity PlayOnly(string id, int chapter = 1)
         {
-            string json = Resources.Load<TextAsset>("Caminho#1#_Atividade#" + chapter + "#").text;
-            ParsedJSONActivityInfo parsed = JsonFx.Json.JsonReader.Deserialize<ParsedJSONActivityInfo>(SimpleJSON.JSON.Parse(json)["metadata"][id].ToString());
-            parsed.id = id;
-            Level.InitializeGroup(new List<ActivityInfo> { ActivityParser.ParseActivity(parsed) }, 8, ActivityParser.ParseBonusActivities(json));
+            Level.InitializeGroup(new List<ActivityInfo> { Parse(chapter, id) }, 8, ActivityParser.ParseBonusActivities(Chapter(chapter)));
             Frame();
             return Current;
+        }
+
+        /// <summary>The JSON of a chapter of world 1.</summary>
+        public static string Chapter(int n) { return Resources.Load<TextAsset>("Caminho#1#_Atividade#" + n + "#").text; }
+
+        /// <summary>One activity of a chapter file, parsed as ActivityParser parses a level's.</summary>
+        public static ActivityInfo Parse(int chapter, string id)
+        {
+            ParsedJSONActivityInfo parsed = JsonFx.Json.JsonReader.Deserialize<ParsedJSONActivityInfo>(SimpleJSON.JSON.Parse(Chapter(chapter))["metadata"][id].ToString());
+            parsed.id = id;
+            return ActivityParser.ParseActivity(parsed);
         }
 
         /// <summary>An object of the running activity by its path inside it, active or not.</summary>
@@ -129,7 +137,7 @@ namespace Game.Tests
 
         public static void SetSave(int chapter, string player, int points, int done, int open = 2, int stars = 0, bool allDone = false)
         {
-            string json = Resources.Load<TextAsset>("Caminho#1#_Atividade#" + chapter + "#").text;
+            string json = Chapter(chapter);
             Manifesto.Manager.Data data = new Manifesto.Manager.Data { points = points, done = done, open = open, stars = stars };
             foreach (string id in ActivityParser.activitiesIds(json)) data.activities[id] = allDone;
             PlayerPrefs.SetString("Caminho#1#_Atividade#" + chapter + "#_" + player, JsonFx.Json.JsonWriter.Serialize(data));
