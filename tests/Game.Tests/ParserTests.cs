@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 using static Game.Tests.Session;
 
