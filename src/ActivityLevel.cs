@@ -79,6 +79,8 @@ public class ActivityLevel : MonoBehaviour {
 		activityList = activities;
 		currentActivityIndex = -1;
 		activityScores = new List<ActivityScore>();
+		bonusPlayed = false;
+		bonusVictory = false;
         this.bonus = bonus;
 		this.progressBarPoints = progressBarPoints;
 
@@ -101,9 +103,9 @@ public class ActivityLevel : MonoBehaviour {
 			data.points = data.points + this.activeActivity.Score.correctAttempts;
 
 
-            // An activity counts as done once; the bonus, being added last, never counts, and the
-            // last regular activity is also left out by the index check.
-            if (!bonusPlayed && currentActivityIndex < activityList.Count - 1 && data.activities.ContainsKey(activityList[currentActivityIndex].id) && !data.activities[activityList[currentActivityIndex].id])
+            // An activity counts as done once; the bonus is not among the saved activities, so it
+            // never counts.
+            if (data.activities.ContainsKey(activityList[currentActivityIndex].id) && !data.activities[activityList[currentActivityIndex].id])
             {
                 data.activities[activityList[currentActivityIndex].id] = true;
                 data.done = data.done + 1;

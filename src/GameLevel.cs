@@ -44,17 +44,19 @@ public class GameLevel : ActivityLevelListener {
 	public void Reload()
     {
         var aux = victoryScreenScript.transform.parent;
-        aux = ProgressBar.transform;
-        aux = Timer.transform;
-        aux = PauseButton.transform;
         // From here on, results go to the victoryScreen object rather than the instance just
         // destroyed.
         Destroy(victoryScreenScript.gameObject);    
         victoryScreenScript = victoryScreen.GetComponent<VictoryScreen>();
         aux = victoryScreen.transform;
 
-        // This undoes the hide done in OnLevelVictory.
+        // This undoes the hide done in OnLevelVictory, and the bar starts empty again.
+        bonusElm.SetActive(true);
+        ProgressBar.SetActive(true);
+        Timer.SetActive(true);
+        PauseButton.SetActive(true);
         RopeAndTools.SetActive(true);
+        ProgressBar.GetComponent<ProgressBarBehavior>().reset();
 		activityLevel = GetComponent<ActivityLevel>();
 		AudioManager.Instance.Play(AudioManager.Instance.Data.GameplayTheme);
 		List<ActivityInfo> actList = new List<ActivityInfo>();

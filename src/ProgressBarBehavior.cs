@@ -123,13 +123,16 @@ public class ProgressBarBehavior : MonoBehaviour
     }
 	
     /// <summary>
-    /// Clears both the total and the running value, so positiveFeedback starts counting from zero
-    /// again.
+    /// Clears the total, the running value and the bonus, so positiveFeedback starts counting from
+    /// zero again.
     /// </summary>
     public void reset()
     {
         totalPoints = 0;
         value = 0;
+        bonusActive = false;
+        animationRunning = false;
+        GetComponent<UIProgressBar>().value = 0;
     }
     
     /// <summary>

@@ -22,6 +22,8 @@ public class TimerBehavior : MonoBehaviour
     {
         this.active = true;
         this.activityScore = activityScore;
+        // Taken at once, so the last activity's 0 is not read as this one's time-out.
+        oldValue = (int)activityScore.elapsedTime;
     }
 
     // Use this for initialization

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Manifesto.Manager;
 using UnityEngine;
@@ -299,6 +300,50 @@ namespace Game.Tests
                 Assert.Null(Find("Game"));
                 Assert.Null(Find(Popups + "LevelGoals(Clone)"));
                 Assert.Equal("Monica", GameManager.Instance.Player);
+            }
+        }
+
+        [Fact]
+        public void J17_AReplayPlaysTheChapterAgainWithItsHudFromAnEmptyBar()
+        {
+            using (Session s = new Session())
+            {
+                s.PlayChapter("Monica");
+                s.PlayOnly("c1.bonus.1");
+                Get<ProgressBarBehavior>(Hud + "ProgressBar").positiveFeedback(3);
+                s.Wait(36f);
+                s.Tap("Game/Level/VictoryScreen/Replay");
+                s.Wait(3f);
+                Assert.NotNull(WithText("Which ones are fruits?"));
+                Assert.Equal("37", Timer);
+                Assert.Equal(0f, Progress);
+                Assert.NotNull(Find(Hud + "PauseButton"));
+                s.Wait(38f);
+                Assert.NotNull(WithText("Match the animal sounds"));
+            }
+        }
+
+        [Fact]
+        public void J13_EachWonActivityIsSavedDoneOnceWhereverItStandsAndTheBonusNever()
+        {
+            using (Session s = new Session())
+            {
+                s.PlayChapter("Monica");
+                Level.InitializeGroup(new List<ActivityInfo> { Parse(1, "c1.activity.1"), Parse(1, "c1.activity.5") }, 8, ActivityParser.ParseBonusActivities(Chapter(1)));
+                s.Frame();
+                Get<ProgressBarBehavior>(Hud + "ProgressBar").positiveFeedback(6);
+                s.Tap("apple");
+                s.Tap("banana");
+                s.Wait(5f);
+                s.Tap("Cat");
+                s.Wait(5f);
+                s.Tap((Find("10") ?? Find("circle")).name);
+                s.Wait(4f);
+                Data save = Save(1, "Monica");
+                Assert.Equal(2, save.done);
+                Assert.Equal(new[] { "c1.activity.1", "c1.activity.5" }, save.activities.Where(a => a.Value).Select(a => a.Key));
+                Assert.DoesNotContain(save.activities.Keys, k => k.Contains("bonus"));
+                Assert.NotNull(Find("Game/Level/VictoryScreen/Bonus"));
             }
         }
 
