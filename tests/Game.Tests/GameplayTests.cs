@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using Manifesto.Manager;
 using UnityEngine;
@@ -329,8 +328,7 @@ namespace Game.Tests
             using (Session s = new Session())
             {
                 s.PlayChapter("Monica");
-                Level.InitializeGroup(new List<ActivityInfo> { Parse(1, "c1.activity.1"), Parse(1, "c1.activity.5") }, 8, ActivityParser.ParseBonusActivities(Chapter(1)));
-                s.Frame();
+                s.PlayOnly("c1.activity.1", "c1.activity.5");
                 Get<ProgressBarBehavior>(Hud + "ProgressBar").positiveFeedback(6);
                 s.Tap("apple");
                 s.Tap("banana");

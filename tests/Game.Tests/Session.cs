@@ -1,6 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Manifesto.Manager;
 using UnityEngine;
 
@@ -101,10 +101,10 @@ namespace Game.Tests
             Frame();
         }
 
-        /// <summary>Gives the running level one activity of the chapter file, as GameLevel does with the chapter's list.</summary>
-        public Activity PlayOnly(string id, int chapter = 1)
+        /// <summary>Gives the running level these activities of chapter 1, as GameLevel does with the chapter's list.</summary>
+        public Activity PlayOnly(params string[] ids)
         {
-            Level.InitializeGroup(new List<ActivityInfo> { Parse(chapter, id) }, 8, ActivityParser.ParseBonusActivities(Chapter(chapter)));
+            Level.InitializeGroup(ids.Select(id => Parse(1, id)).ToList(), 8, ActivityParser.ParseBonusActivities(Chapter(1)));
             Frame();
             return Current;
         }
