@@ -236,8 +236,8 @@ public class ActivityLevel : MonoBehaviour {
 	
 	protected void LoadNextActivity() {
 		// The bonus joins the list at most once, and only when the progress bar reports bonus
-		// active.
-		if (this.progressBarContainer.GetComponent<ProgressBarBehavior>().BonusActive && !bonusPlayed) {
+		// active and the chapter has one.
+		if (this.progressBarContainer.GetComponent<ProgressBarBehavior>().BonusActive && !bonusPlayed && bonus != null) {
 			activityList.Add(bonus);
 			bonusPlayed = true;
 		}
@@ -323,15 +323,12 @@ public class ActivityLevel : MonoBehaviour {
 
 	protected IEnumerator PerformVictory(Activity activity) {
 		timerContainer.active = false;
+		// The time bonus and its progress step come once, whatever the number of listeners.
+		if ((int)activeActivity.Score.elapsedTime > 0) {
+			activeActivity.Score.correctAttempts ++;
+			progressBarContainer.GetComponent<ProgressBarBehavior>().positiveFeedback (1);
+		}
 		foreach(ActivityLevelListener listener in GetComponentsInChildren<ActivityLevelListener>()) {
-
-				// The time bonus and its progress step run once per listener, so two listeners add
-				// two points.
-				if ((int)activeActivity.Score.elapsedTime > 0) {
-					activeActivity.Score.correctAttempts ++;
-					progressBarContainer.GetComponent<ProgressBarBehavior>().positiveFeedback (1);
-				}
-		
 			if(progressBarContainer.GetComponent<ProgressBarBehavior>().BonusActive && !bonusPlayed) 
 			{
 				yield return new WaitForSeconds(0.5f);

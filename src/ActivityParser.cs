@@ -51,7 +51,7 @@ public class ActivityParser
     {
 
         // Picks one bonus activity at random from the ids in constants.allLevels whose second
-        // segment is "bonus".
+        // segment is "bonus"; null when there is none.
         ParsedJSONLevelInfo parsedLevel =
           JsonReader.Deserialize<ParsedJSONLevelInfo>(levelJSON);
         List<string> allIds = new List<string>();
@@ -79,7 +79,7 @@ public class ActivityParser
             }
         }
        
-        return (ParseActivity(metadata[Random.Range(0, metadata.Count)]));
+        return metadata.Count > 0 ? ParseActivity(metadata[Random.Range(0, metadata.Count)]) : null;
     }
 
     //se le pasa el level y te manda la lista de todos

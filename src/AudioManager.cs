@@ -110,8 +110,8 @@ public class AudioManager
 		//Coloca os sons em tocando novamente
 		foreach(AudioSource s in tempList)
 		{
-			// Restarts the collected sources so they keep playing through the pause.
-			s.Play();
+			// The collected sources go on from where they are through the pause.
+			s.UnPause();
 		}
 		
 	}

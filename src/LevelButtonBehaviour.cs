@@ -12,6 +12,7 @@ public class LevelButtonBehaviour : MonoBehaviour
     private PopupControlBehaviour popupCtrl;
 
     private UITexture mAvatar;
+    private Material avatarMaterialCopy;
     private string imageUrl;
 
     private GameObject pictureFrame;
@@ -192,6 +193,7 @@ public class LevelButtonBehaviour : MonoBehaviour
 
     public void DestroyFrame()
     {
+        StopCoroutine("LoadImageRoutine");
         Destroy(pictureFrame);
     }
 
@@ -232,8 +234,11 @@ public class LevelButtonBehaviour : MonoBehaviour
             Debug.Log(AvatarMaterial);
             Debug.Log(www.texture);
 				
-            // Each load gets its own copy of the material so avatars do not share a texture.
-            Avatar.material = new Material(AvatarMaterial);
+            // Each load gets its own copy of the material so avatars do not share a texture; the
+            // previous load's copy, left by its destroyed frame, is freed.
+            Destroy(avatarMaterialCopy);
+            avatarMaterialCopy = new Material(AvatarMaterial);
+            Avatar.material = avatarMaterialCopy;
             Avatar.mainTexture = www.texture;            
         }
         else

@@ -138,10 +138,10 @@ public class OrderActivity : Activity {
             } else {
                 CreateDragAnswer(answer.sprite, id, draggablePositionAnchorPoints[Math.Min(i, draggablePositionAnchorPoints.Length-1)], isActive);
             }
-            // Every answer needs its own drop anchor and drag anchor entry; more answers than
-            // anchors indexes past the arrays.
+            // Every answer needs its own drop anchor; only the answers shown on a drag anchor give
+            // its spot to the shuffle below.
             CreateDropAnswer(id, droppablePositionAnchorPoints[i], count);
-            positions.Add(draggablePositionAnchorPoints[i].position);
+            if (isActive) positions.Add(draggablePositionAnchorPoints[i].position);
             i++;
         }
 

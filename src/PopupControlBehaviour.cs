@@ -147,9 +147,10 @@ public class PopupControlBehaviour : MonoBehaviour
             ShowPromotionalBlackFriday();
             // Grows the cycle by half, rounded down: 5 becomes 7, then 10, and so on.
             PromotionalLoop = PromotionalLoop + (int)(PromotionalLoop * 0.5f);
+            PromotionalCounter = -1;
         }
 
-        // The wrap uses the already-grown loop, so after a show the counter restarts from 0.
+        // After a show the counter stands at -1, so the wrap restarts it from 0 in the grown loop.
         PromotionalCounter = (PromotionalCounter + 1) % PromotionalLoop;
     }
 

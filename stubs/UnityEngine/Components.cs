@@ -208,6 +208,9 @@ namespace UnityEngine
 
         public void Stop() { playing = false; playedTime = 0; }
 
+        /// <summary>Resumes a source paused on its own; none is, so a playing source goes on where it is.</summary>
+        public void UnPause() { }
+
         internal static void Advance(float dt)
         {
             foreach (AudioSource s in Object.FindObjectsOfType<AudioSource>())

@@ -250,8 +250,11 @@ namespace UnityEngine
         {
             System.Reflection.MethodInfo m = World.FindMethod(GetType(), methodName, 0);
             if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
-            return World.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
+            Coroutine c = World.StartCoroutine(this, (IEnumerator)m.Invoke(this, null));
+            if (c != null) c.methodName = methodName;
+            return c;
         }
+        public void StopCoroutine(string methodName) { World.StopCoroutines(this, methodName); }
     }
 
     public class Transform : Component, IEnumerable

@@ -116,6 +116,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
+        internal string methodName;
         internal object waitingOn;
         internal double resumeAt;
         internal int resumeFrame;

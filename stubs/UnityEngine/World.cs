@@ -153,6 +153,11 @@ namespace UnityEngine
             return c;
         }
 
+        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
+        {
+            foreach (Coroutine c in coroutines) if (c.owner == owner && c.methodName == methodName) c.done = true;
+        }
+
         static void Advance(Coroutine c)
         {
             if (c.done) return;

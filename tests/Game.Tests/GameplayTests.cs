@@ -151,6 +151,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void J12_AnswersBeyondTheDragAnchorsWaitHiddenAndComeOutOneAMatch()
+        {
+            using (Session s = new Session())
+            {
+                s.PlayChapter("Monica");
+                OrderActivity prefab = ActivityFactory.Instance.activityPrefabList.Single(p => p.name == "OrderActivity").GetComponent<OrderActivity>();
+                prefab.draggablePositionAnchorPoints = prefab.draggablePositionAnchorPoints.Take(3).ToArray();
+                Activity activity = s.PlayOnly("c1.activity.3");
+                Assert.Null(WithText("4"));
+                for (int i = 1; i <= 4; i++) s.Drag(WithText(i.ToString()), Part("Slots/S" + i + "/OrderItem(Clone)"));
+                Assert.Equal(4, activity.Score.correctAttempts);
+                s.Wait(4f);
+                Assert.NotNull(Find("Game/Level/VictoryScreen"));
+            }
+        }
+
+        [Fact]
         public void J13_AWonActivityBlinksMovesTheCaveSavesAndLoadsTheNext()
         {
             using (Session s = new Session())
@@ -219,6 +236,26 @@ namespace Game.Tests
                 Assert.True(Level.BonusVictory);
                 s.Wait(4f);
                 Assert.NotNull(Find("Game/Level/VictoryScreen/Bonus"));
+            }
+        }
+
+        [Fact]
+        public void J14_AChapterWithoutABonusEndsWhenItsBarFills()
+        {
+            using (Session s = new Session())
+            {
+                s.PlayChapter("Monica");
+                string json = System.Text.RegularExpressions.Regex.Replace(Chapter(1), @",\s*""c1\.bonus\.\d""(?=\s*[,\]])", "");
+                ActivityInfo bonus = ActivityParser.ParseBonusActivities(json);
+                Assert.Null(bonus);
+                Level.InitializeGroup(new[] { Parse(1, "c1.activity.1") }.ToList(), 3, bonus);
+                s.Frame();
+                s.Tap("apple");
+                s.Tap("banana");
+                s.Wait(6f);
+                Assert.NotNull(Find("Game/Level/VictoryScreen"));
+                Assert.Null(Find("Game/Level/VictoryScreen/Bonus"));
+                Assert.Equal(0, s.Errors);
             }
         }
 

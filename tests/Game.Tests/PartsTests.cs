@@ -37,7 +37,7 @@ namespace Game.Tests
                 audio.Pause();
                 Assert.True(AudioListener.pause);
                 Assert.Equal(0.5f, AudioListener.volume);
-                Assert.Equal(3, s.Played.Split("audio: game_theme").Length - 1);
+                Assert.Equal(2, s.Played.Split("audio: game_theme").Length - 1);
                 AudioSource effect = audio.Play(audio.Data.NormalCorrect);
                 s.Wait(0.5f);
                 Assert.True(effect.isPlaying);
@@ -304,7 +304,7 @@ namespace Game.Tests
                     control.SetActive(true);
                 }
                 Assert.Equal(7, PopupControlBehaviour.PromotionalLoop);
-                Assert.Equal(5, PopupControlBehaviour.PromotionalCounter);
+                Assert.Equal(0, PopupControlBehaviour.PromotionalCounter);
             }
         }
 
