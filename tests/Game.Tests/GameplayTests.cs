@@ -14,7 +14,7 @@ namespace Game.Tests
         static float Progress { get { return Get<UIProgressBar>(Hud + "ProgressBar").value; } }
 
         [Fact]
-        public void J8_AChapterStartsWithItsFirstUnfinishedActivityTheCharacterAndTheReadySign()
+        public void AChapterStartsWithItsFirstUnfinishedActivityTheCharacterAndTheReadySign()
         {
             using (Session s = new Session())
             {
@@ -35,7 +35,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J9_TappingAnswersScoresTheRightOnesAndDropsTheWrongOnes()
+        public void TappingAnswersScoresTheRightOnesAndDropsTheWrongOnes()
         {
             using (Session s = new Session())
             {
@@ -69,7 +69,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J10_EachItemDraggedOntoItsMatchAttachesAndShowsTheNext()
+        public void EachItemDraggedOntoItsMatchAttachesAndShowsTheNext()
         {
             using (Session s = new Session())
             {
@@ -101,7 +101,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J11_LaunchedCardsScoreWhenTappedAndCountAsMissedWhenTheyFall()
+        public void LaunchedCardsScoreWhenTappedAndCountAsMissedWhenTheyFall()
         {
             using (Session s = new Session())
             {
@@ -129,7 +129,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_OrderAnswersSnapIntoTheirSlots()
+        public void OrderAnswersSnapIntoTheirSlots()
         {
             using (Session s = new Session())
             {
@@ -151,7 +151,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J12_AnswersBeyondTheDragAnchorsWaitHiddenAndComeOutOneAMatch()
+        public void AnswersBeyondTheDragAnchorsWaitHiddenAndComeOutOneAMatch()
         {
             using (Session s = new Session())
             {
@@ -168,7 +168,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_AWonActivityBlinksMovesTheCaveSavesAndLoadsTheNext()
+        public void AWonActivityBlinksMovesTheCaveSavesAndLoadsTheNext()
         {
             using (Session s = new Session())
             {
@@ -195,7 +195,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_TheTimerCountsDownWithPulseAndTicksAndItsEndLoadsTheNextActivity()
+        public void TheTimerCountsDownWithPulseAndTicksAndItsEndLoadsTheNextActivity()
         {
             using (Session s = new Session())
             {
@@ -214,7 +214,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_AFullBarPlaysTheStarAndAddsTheBonusOnceAndLast()
+        public void AFullBarPlaysTheStarAndAddsTheBonusOnceAndLast()
         {
             using (Session s = new Session())
             {
@@ -240,7 +240,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J14_AChapterWithoutABonusEndsWhenItsBarFills()
+        public void AChapterWithoutABonusEndsWhenItsBarFills()
         {
             using (Session s = new Session())
             {
@@ -260,7 +260,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J15_TheChapterEndSavesStarsAndShowsTheResultWithoutTheHud()
+        public void TheChapterEndSavesStarsAndShowsTheResultWithoutTheHud()
         {
             using (Session s = new Session())
             {
@@ -282,7 +282,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J16_PauseFreezesTimeUntilCloseAndMenuReturnsToTheMap()
+        public void PauseFreezesTimeUntilCloseAndMenuReturnsToTheMap()
         {
             using (Session s = new Session())
             {
@@ -312,7 +312,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_TheEndScreenClosesRestartsOrReplays()
+        public void TheEndScreenClosesRestartsOrReplays()
         {
             using (Session s = new Session())
             {
@@ -340,7 +340,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J17_AReplayPlaysTheChapterAgainWithItsHudFromAnEmptyBar()
+        public void AReplayPlaysTheChapterAgainWithItsHudFromAnEmptyBar()
         {
             using (Session s = new Session())
             {
@@ -360,7 +360,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J13_EachWonActivityIsSavedDoneOnceWhereverItStandsAndTheBonusNever()
+        public void EachWonActivityIsSavedDoneOnceWhereverItStandsAndTheBonusNever()
         {
             using (Session s = new Session())
             {
@@ -383,7 +383,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J18_TheBackKeyQuits()
+        public void TheBackKeyQuits()
         {
             using (Session s = new Session())
             {

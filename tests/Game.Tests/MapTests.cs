@@ -11,7 +11,7 @@ namespace Game.Tests
         const string Goals = Popups + "LevelGoals(Clone)/";
 
         [Fact]
-        public void J1_TheMapPlaysTheThemeAndShowsTheSplashUntilAPlayerIsChosen()
+        public void TheMapPlaysTheThemeAndShowsTheSplashUntilAPlayerIsChosen()
         {
             using (Session s = new Session())
             {
@@ -23,7 +23,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J2_SplashPlayOpensTheCharactersAndSettingsOpensTheSound()
+        public void SplashPlayOpensTheCharactersAndSettingsOpensTheSound()
         {
             using (Session s = new Session())
             {
@@ -42,7 +42,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J3_CharacterSelectionSetsThePlayerAndBackReturnsToTheSplash()
+        public void CharacterSelectionSetsThePlayerAndBackReturnsToTheSplash()
         {
             using (Session s = new Session())
             {
@@ -64,7 +64,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J4_SoundSettingsMuteAndUnmuteEachChannelAndRemember()
+        public void SoundSettingsMuteAndUnmuteEachChannelAndRemember()
         {
             using (Session s = new Session())
             {
@@ -88,7 +88,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_TheWorldButtonOpensTheChaptersAndSavesTheFirst()
+        public void TheWorldButtonOpensTheChaptersAndSavesTheFirst()
         {
             using (Session s = new Session("Monica"))
             {
@@ -116,7 +116,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J5_WorldButtonSpritesAndPictureFrame()
+        public void WorldButtonSpritesAndPictureFrame()
         {
             using (Session s = new Session("Monica"))
             {
@@ -142,7 +142,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J6_TheChapterPopupShowsThePlayerAndEachChapterAndPlaysOnlyOpenOnes()
+        public void TheChapterPopupShowsThePlayerAndEachChapterAndPlaysOnlyOpenOnes()
         {
             using (Session s = new Session())
             {
@@ -165,7 +165,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J7_TheMapAvatarFollowsThePlayerAndOpensTheCharacterScreen()
+        public void TheMapAvatarFollowsThePlayerAndOpensTheCharacterScreen()
         {
             using (Session s = new Session("Cebola"))
             {

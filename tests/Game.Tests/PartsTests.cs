@@ -13,7 +13,7 @@ namespace Game.Tests
         static PopupControlBehaviour PopupControl { get { return Get<PopupControlBehaviour>(Popups.TrimEnd('/')); } }
 
         [Fact]
-        public void J19_AClipPlaysOnItsChannelAndPausesMutesAndResets()
+        public void AClipPlaysOnItsChannelAndPausesMutesAndResets()
         {
             using (Session s = new Session("Monica"))
             {
@@ -69,7 +69,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J20_AMessagePopupLaysOutItsPartsAndItsButtonsRunTheirDelegateAndClose()
+        public void AMessagePopupLaysOutItsPartsAndItsButtonsRunTheirDelegateAndClose()
         {
             using (Session s = new Session("Monica"))
             {
@@ -117,7 +117,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J21_AnAlertRunsItsButtonsAndItsDestroyAndResumeCallbacks()
+        public void AnAlertRunsItsButtonsAndItsDestroyAndResumeCallbacks()
         {
             using (Session s = new Session("Monica"))
             {
@@ -144,7 +144,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J22_TheLifePopupShowsInFrontInItsRetryStateWhenAsked()
+        public void TheLifePopupShowsInFrontInItsRetryStateWhenAsked()
         {
             using (Session s = new Session("Monica"))
             {
@@ -157,7 +157,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J23_StarsShowTheirTexturesAndAppearOneByOne()
+        public void StarsShowTheirTexturesAndAppearOneByOne()
         {
             using (Session s = new Session("Monica"))
             {
@@ -190,7 +190,7 @@ namespace Game.Tests
         static InvEquipment Equipment { get { return Get<InvEquipment>("Inventory/Character"); } }
 
         [Fact]
-        public void J24_ItemsAreEquippedAtTheirPointsAndSlotsSwapThem()
+        public void ItemsAreEquippedAtTheirPointsAndSlotsSwapThem()
         {
             using (Session s = new Session("Monica"))
             {
@@ -244,7 +244,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J25_TheViewportFollowsItsMarkers()
+        public void TheViewportFollowsItsMarkers()
         {
             using (Session s = new Session("Monica"))
             {
@@ -262,7 +262,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void J26_DestroySelfRemovesItsObjectAndTheBoostShowsCheckOrPlus()
+        public void DestroySelfRemovesItsObjectAndTheBoostShowsCheckOrPlus()
         {
             using (Session s = new Session("Monica"))
             {
