@@ -55,14 +55,14 @@ public class AudioManager
 			GameObject channel = new GameObject(this.channelData[i].name);
 			channel.hideFlags = HideFlags.HideAndDontSave;
 			channel.transform.parent = this.managerObject.transform;
-			this.channels[i] = (AudioChannelController)channel.AddComponent<AudioChannelController>();
+			this.channels[i] = channel.AddComponent<AudioChannelController>();
 			
 			//Loop para criar AudioSources dentro do canal
 			for(int j = 0; j < this.channelData[i].size; j ++)
 			{
 				// Each channel gets as many sources as its size, which limits how many sounds it
 				// can play at once.
-				AudioSource source = (AudioSource)channel.AddComponent<AudioSource>();
+				AudioSource source = channel.AddComponent<AudioSource>();
 				source.playOnAwake = false;
 				source.loop = this.channelData[i].loop;
 				source.ignoreListenerPause = this.channelData[i].ignorePause;

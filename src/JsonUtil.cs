@@ -49,25 +49,25 @@ public class ParsedJSONActivityInfo {
 	[System.ComponentModel.DefaultValue(null)]
 	public int timer;
 
-	[System.ComponentModel.DefaultValue((int) 0)]
+	[System.ComponentModel.DefaultValue(0)]
 	public int correctAmount;
 
 	[System.ComponentModel.DefaultValue(null)]
 	public ParsedJSONcorrectAnswers[] correctAnswers;
 
-	[System.ComponentModel.DefaultValue((int)0)]
+	[System.ComponentModel.DefaultValue(0)]
 	public int wrongAmount;
 	
 	[System.ComponentModel.DefaultValue(null)]
 	public ParsedJSONwrongAnswers[] wrongAnswers;
 	
-	[System.ComponentModel.DefaultValue((int)0)]
+	[System.ComponentModel.DefaultValue(0)]
 	public int matchAmount;
 
 	/// <summary>
 	/// The field holds a string despite the int default.
 	/// </summary>
-	[System.ComponentModel.DefaultValue((int)0)]
+	[System.ComponentModel.DefaultValue(0)]
 	public string descriptiveImage;
 	
 	/// <summary>
@@ -89,10 +89,10 @@ public class ParsedJSONlevels {
 /// </summary>
 [Serializable]
 public class ParsedJSONConstants {
-    [System.ComponentModel.DefaultValue((int)0)]
+    [System.ComponentModel.DefaultValue(0)]
     public int levelsNum;
 
-    [System.ComponentModel.DefaultValue((int)0)]
+    [System.ComponentModel.DefaultValue(0)]
     public int progressBarPoints;
 
 	[System.ComponentModel.DefaultValue(null)]

@@ -76,7 +76,7 @@ public class OrderBehavior : MonoBehaviour {
         // Converts screen pixels to world units for an orthographic camera: 2 × orthographicSize
         // units span Screen.height pixels.
         Vector3 pos = delta * (Camera.main.orthographicSize * 2 / Screen.height);
-        transform.localPosition += (Vector3)pos;
+        transform.localPosition += pos;
     }
 
     private void OnDragEnd() {
