@@ -21,9 +21,7 @@ public class CountdownIntroAnimation : IntroOutroAnimation
 
 		if(isPlaying)
 		{
-			string newText = string.Empty;
-
-			textLabel.text = newText;
+			textLabel.text = string.Empty;
 			textLabel.gameObject.SetActive(false);
 
 			OnAnimationFinish();

@@ -43,12 +43,10 @@ public class GameLevel : ActivityLevelListener {
 
 	public void Reload()
     {
-        var aux = victoryScreenScript.transform.parent;
         // From here on, results go to the victoryScreen object rather than the instance just
         // destroyed.
         Destroy(victoryScreenScript.gameObject);    
         victoryScreenScript = victoryScreen.GetComponent<VictoryScreen>();
-        aux = victoryScreen.transform;
 
         // This undoes the hide done in OnLevelVictory, and the bar starts empty again.
         bonusElm.SetActive(true);

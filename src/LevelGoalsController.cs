@@ -102,7 +102,7 @@ public class LevelGoalsController : GenericPopup
     public void openPopUp()
     {
         popupCtrl = this.transform.parent.GetComponent<PopupControlBehaviour>();
-        ConfigurationBehavior cb = popupCtrl.ShowPopup<ConfigurationBehavior>();
+        popupCtrl.ShowPopup<ConfigurationBehavior>();
     }
     
     /// <summary>

@@ -173,8 +173,6 @@ public class OrderActivity : Activity {
         GameObject obj = CreateImage(descriptiveImagePrefab, sprite, anchor);
 
         if (obj != null) {
-            OrderBehavior behaviour = obj.GetComponent<OrderBehavior>();
-
             if (!isActive)
                 obj.SetActive(false);
         }

@@ -79,7 +79,6 @@ public class PopupControlBehaviour : MonoBehaviour
         // The anchor needs the camera found above it in the hierarchy, so the parent has to be set
         // first.
         anchor.uiCamera = NGUITools.FindInParents<Camera>(temp);
-        Vector3 posMe00 = anchor.transform.position;
         // RequireReceiver logs an error if no component on the popup handles Show.
         temp.SendMessage("Show", SendMessageOptions.RequireReceiver);
 
@@ -93,7 +92,6 @@ public class PopupControlBehaviour : MonoBehaviour
         temp.transform.localScale = Vector3.one;
         // Pushes the alert forward in z so it draws in front of other popups.
         temp.transform.localPosition = new Vector3(0f, 0f, -600f);
-        UIAnchor anchor = temp.GetComponent<UIAnchor>();
         temp.SendMessage("Show", SendMessageOptions.RequireReceiver);
 
         UIAlertPopup alertPopup = temp.GetComponent<UIAlertPopup>();
@@ -127,8 +125,6 @@ public class PopupControlBehaviour : MonoBehaviour
         temp.transform.parent = this.gameObject.transform;
         temp.transform.localScale = Vector3.one;
         temp.transform.localPosition = Vector3.zero;
-
-        UIPanel[] panels = temp.GetComponentsInChildren<UIPanel>();
 
         return temp.GetComponent<T>();
     }
