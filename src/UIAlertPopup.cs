@@ -183,13 +183,13 @@ public class UIAlertPopup : GenericPopup
     private void CacheElements()
     {
         // The paths must match the prefab hierarchy, or Find returns null and these calls throw.
-        titleLabel = base.transform.Find("Popup/Title/Label").GetComponent<UILabel>();
-        baseSprite = base.transform.Find("Popup/Background");
-        textTransform = base.transform.Find("Text");
-        textLabel = base.transform.Find("Popup/Message").GetComponent<UILabel>();
-        baseText = base.transform.Find("Popup/Base");
-        button1 = base.transform.Find("Popup/Menu/Button1");
-        button2 = base.transform.Find("Popup/Menu/Button2");
+        titleLabel = transform.Find("Popup/Title/Label").GetComponent<UILabel>();
+        baseSprite = transform.Find("Popup/Background");
+        textTransform = transform.Find("Text");
+        textLabel = transform.Find("Popup/Message").GetComponent<UILabel>();
+        baseText = transform.Find("Popup/Base");
+        button1 = transform.Find("Popup/Menu/Button1");
+        button2 = transform.Find("Popup/Menu/Button2");
     }
 
 

@@ -320,15 +320,15 @@ public class UIPopup : GenericPopup
 
     private void CacheElements()
     {
-        titleLabel = base.transform.Find("Title").GetComponent<UILabel>();
-        baseSprite = base.transform.Find("Background/Base");
-        graveTransform = base.transform.Find("Background/Graves");
-        textTransform = base.transform.Find("Text");
-        textLabel = base.transform.Find("Text/Label").GetComponent<UILabel>();
-        baseText = base.transform.Find("Text/Base");
-        button1 = base.transform.Find("Button1");
-        button2 = base.transform.Find("Button2");
-        imageTransform = base.transform.Find("Images");
-        closeButton = base.transform.Find("CloseButton");
+        titleLabel = transform.Find("Title").GetComponent<UILabel>();
+        baseSprite = transform.Find("Background/Base");
+        graveTransform = transform.Find("Background/Graves");
+        textTransform = transform.Find("Text");
+        textLabel = transform.Find("Text/Label").GetComponent<UILabel>();
+        baseText = transform.Find("Text/Base");
+        button1 = transform.Find("Button1");
+        button2 = transform.Find("Button2");
+        imageTransform = transform.Find("Images");
+        closeButton = transform.Find("CloseButton");
     }
 }
