@@ -142,15 +142,15 @@ public class ActivityLevel : MonoBehaviour {
 		for (int i = 1; i < 8; i++) {
 			name = "Caminho#" + way + "#_Atividade#" + i + "#_" + GameManager.Instance.Player;
 			if(PlayerPrefs.HasKey(name)){
-				Data coll = JsonReader.Deserialize<Data> (PlayerPrefs.GetString(name));
-				open = open + coll.done;    
+				Data chapterData = JsonReader.Deserialize<Data> (PlayerPrefs.GetString(name));
+				open = open + chapterData.done;    
 			}
 		}
 		float rate = 0;
 		for (int i = 1; i < 8; i++) {
 			name = "Caminho#" + way + "#_Atividade#" + i + "#_" + GameManager.Instance.Player;
 			if(PlayerPrefs.HasKey(name)){
-				Data coll = JsonReader.Deserialize<Data> (PlayerPrefs.GetString(name));
+				Data chapterData = JsonReader.Deserialize<Data> (PlayerPrefs.GetString(name));
 				
 				if(i-1 > 0){
 					// The rate divides the path's total done count by the activities of the slots
@@ -159,21 +159,21 @@ public class ActivityLevel : MonoBehaviour {
 					rate = (float) open / (float) all;
 					if(rate/(i-1) > 0.1f) {
 						Debug.Log ("RATE: "+rate);
-						if(coll.open== 0){
-							coll.open = 1;
+						if(chapterData.open== 0){
+							chapterData.open = 1;
 						}
 					}
 				}else{
 					// The first existing slot of a path is always set to open = 2.
-					coll.open = 2;
+					chapterData.open = 2;
 				}
 				
 				
 				
-				PlayerPrefs.SetString (name, JsonWriter.Serialize(coll));
+				PlayerPrefs.SetString (name, JsonWriter.Serialize(chapterData));
 				// The count is added after the check, so each slot is compared only against the
 				// slots before it.
-				all = all + coll.activities.Count;
+				all = all + chapterData.activities.Count;
 			}
 		}	
 	}

@@ -194,18 +194,18 @@ public class ClickOnAnswerActivity : BaseActivity
         ActivityUtil.ShuffleArray(correctAnswers);
         ActivityUtil.ShuffleArray(wrongAnswers);
 
-        int counter2 = 0;
+        int slotIndex = 0;
 
         for (int i = 0; i < numRightAnswers; ++i)
         {
-            CreateAnswer(correctAnswers[i], true, positionAnchorPoints[counter2]);
-            counter2++;
+            CreateAnswer(correctAnswers[i], true, positionAnchorPoints[slotIndex]);
+            slotIndex++;
         }
 
         for (int i = 0; i < numWrongAnswers; ++i)
         {
-            CreateAnswer(wrongAnswers[i], false, positionAnchorPoints[counter2]);
-            counter2++;
+            CreateAnswer(wrongAnswers[i], false, positionAnchorPoints[slotIndex]);
+            slotIndex++;
         }
 
         // The score counts every answer placed, both right and wrong.
@@ -328,7 +328,7 @@ public class ClickOnAnswerActivity : BaseActivity
             }
 
             // Check if all correct answers are answered.
-            bool isVictorie = true;
+            bool isVictory = true;
 
             // Every element of answers is cast to AnswerBehaviour by the loop, so any other
             // BaseAnswer type in the list would throw.
@@ -336,11 +336,11 @@ public class ClickOnAnswerActivity : BaseActivity
             {
                 if (answer.isCorrect && !answer.HasBeenAnswered())
                 {
-                    isVictorie = false;
+                    isVictory = false;
                 }
             }
 
-            if (isVictorie)
+            if (isVictory)
             {
                 foreach (AnswerBehaviour answer in answers)
                 {

@@ -17,10 +17,10 @@ public class ConfigurationBehavior : GenericPopup
 	void Start () {
 		// The marks show the sound that is on, so each mark is active when its channel is not
 		// muted.
-		bool flag = AudioManager.Instance.IsChannelMute(musicChannel);
-		musicMark.SetActive(!flag);
-		flag = AudioManager.Instance.IsChannelMute(sfxChannel);
-		soundMark.SetActive(!flag);
+		bool muted = AudioManager.Instance.IsChannelMute(musicChannel);
+		musicMark.SetActive(!muted);
+		muted = AudioManager.Instance.IsChannelMute(sfxChannel);
+		soundMark.SetActive(!muted);
 	}
 
 	// Close this popup
@@ -34,9 +34,9 @@ public class ConfigurationBehavior : GenericPopup
 	{
 		// The mute state is read before toggling; the mark takes the old value, which equals the
 		// new "not muted" state.
-		bool flag = AudioManager.Instance.IsChannelMute(musicChannel);
-		AudioManager.Instance.SetChannelMute(musicChannel, !flag);
-		musicMark.SetActive(flag);
+		bool muted = AudioManager.Instance.IsChannelMute(musicChannel);
+		AudioManager.Instance.SetChannelMute(musicChannel, !muted);
+		musicMark.SetActive(muted);
 	}
 
 	// Mute Sound FX
@@ -44,8 +44,8 @@ public class ConfigurationBehavior : GenericPopup
 	{
 		// Same toggle as MuteMusic: the mark shows the old mute flag, which is the inverted new
 		// one.
-		bool flag = AudioManager.Instance.IsChannelMute(sfxChannel);
-		AudioManager.Instance.SetChannelMute(sfxChannel, !flag);
-		soundMark.SetActive(flag);		
+		bool muted = AudioManager.Instance.IsChannelMute(sfxChannel);
+		AudioManager.Instance.SetChannelMute(sfxChannel, !muted);
+		soundMark.SetActive(muted);		
 	}
 }

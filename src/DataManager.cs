@@ -36,10 +36,10 @@ public class DataManager
     {
         // Resources.Load returns null when the path is missing, and that null is stored as if
         // registered.
-        T aux = Resources.Load<T>(path);
+        T database = Resources.Load<T>(path);
         // Dictionary.Add throws if the same type is registered twice, so each type may be
         // registered only once.
-        databases.Add(typeof(T), aux);
+        databases.Add(typeof(T), database);
     }
 
     public T Get<T>() where T : GameDatabase

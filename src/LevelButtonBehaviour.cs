@@ -65,15 +65,15 @@ public class LevelButtonBehaviour : MonoBehaviour
                     if (chapButton.name == "Atividade#1#" || 
                         (activityCount > 0 && levelCtrl.progressBars[activityCount - 1].getScore() > 45))
                     {
-						TextAsset ld = Resources.Load<TextAsset>(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name);
+						TextAsset levelAsset = Resources.Load<TextAsset>(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name);
                         
 						Debug.Log(string.Format("Loading json: {0}", Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name));
 
 						// Chapters without a JSON resource get no save entry and stay as they
 						// were.
-						if (ld)
+						if (levelAsset)
                         {
-                            string jsonArguments = ld.text;
+                            string jsonArguments = levelAsset.text;
 
 							this.activitiesIds = ActivityParser.activitiesIds(jsonArguments);
 
@@ -117,19 +117,19 @@ public class LevelButtonBehaviour : MonoBehaviour
                     // The bar index comes from the number between the '#' signs in the name, so
                     // "Atividade#3#" maps to index 2.
                     int indice = int.Parse(chapButton.name.Split('#')[1]) - 1;
-                    Manifesto.Manager.Data temp = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name + "_" + Manifesto.Manager.GameManager.Instance.Player));
+                    Manifesto.Manager.Data chapterData = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name + "_" + Manifesto.Manager.GameManager.Instance.Player));
 
-                    donedCount += temp.done;
+                    donedCount += chapterData.done;
 
-                    if (temp.open == 0)
+                    if (chapterData.open == 0)
                     {
                         levelCtrl.progressBars[indice].handleUnlockAnimation(0);
                     }
-                    else if (temp.open == 1)
+                    else if (chapterData.open == 1)
                     {
                         levelCtrl.progressBars[indice].handleUnlockAnimation(1);
                         // A pending unlock (1) is animated once, then saved back as 2.
-                        temp.open = 2;
+                        chapterData.open = 2;
                     }
                     else
                     {
@@ -138,11 +138,11 @@ public class LevelButtonBehaviour : MonoBehaviour
 
                     PlayerPrefs.SetString(
                         Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name + "_" + Manifesto.Manager.GameManager.Instance.Player,
-                        JsonFx.Json.JsonWriter.Serialize(temp));
+                        JsonFx.Json.JsonWriter.Serialize(chapterData));
 
-                    levelCtrl.progressBars[indice].setScore(temp.points);
-                    levelCtrl.progressBars[indice].Initialize(temp.activities.Count);
-                    levelCtrl.progressBars[indice].positiveFeedback(temp.done);
+                    levelCtrl.progressBars[indice].setScore(chapterData.points);
+                    levelCtrl.progressBars[indice].Initialize(chapterData.activities.Count);
+                    levelCtrl.progressBars[indice].positiveFeedback(chapterData.done);
                     chaps.Add(chapButton);
                 }
                 activityCount++;
@@ -151,8 +151,8 @@ public class LevelButtonBehaviour : MonoBehaviour
         float rate = 0;
         // Starts at 1, so the first saved chapter never adds to the total number of activities.
         for(int i = 1; i < chaps.Count; i++){
-			Manifesto.Manager.Data temp = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chaps[i].name + "_" + Manifesto.Manager.GameManager.Instance.Player));
-			activities+=temp.activities.Count;
+			Manifesto.Manager.Data chapterData = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chaps[i].name + "_" + Manifesto.Manager.GameManager.Instance.Player));
+			activities+=chapterData.activities.Count;
             // Compares overall completion divided by i with 0.4 to unlock bar i, so a later
             // chapter needs a rate i times higher.
             rate = (float)donedCount / (float)activities;

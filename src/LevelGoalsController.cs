@@ -121,14 +121,14 @@ public class LevelGoalsController : GenericPopup
             {
                 if (PlayerPrefs.HasKey(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name + "_" + player))
                 {
-                    Manifesto.Manager.Data temp = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name + "_" + player));
+                    Manifesto.Manager.Data savedChapter = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chapButton.name + "_" + player));
 
-                    donedCount += temp.done;
+                    donedCount += savedChapter.done;
                 }
                 chaps.Add(chapButton);
             }
         }
-        Manifesto.Manager.Data temp1 = null;
+        Manifesto.Manager.Data chapterData = null;
         float rate = 0;
         // Index i is both the chapter position and the progressBars index, so both lists must list
         // chapters in the same order.
@@ -136,7 +136,7 @@ public class LevelGoalsController : GenericPopup
         {
             if (PlayerPrefs.HasKey(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chaps[i].name + "_" + player))
             {
-                temp1 = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chaps[i].name + "_" + player));
+                chapterData = JsonFx.Json.JsonReader.Deserialize<Manifesto.Manager.Data>(PlayerPrefs.GetString(Manifesto.Manager.GameManager.Instance.LevelJSONtoLoad + "_" + chaps[i].name + "_" + player));
                 
                 if (string.Equals(Manifesto.Manager.GameManager.Instance.Player, player))
                 {
@@ -159,7 +159,7 @@ public class LevelGoalsController : GenericPopup
                         progressBars[i].handleUnlockAnimation(2);
                     }
 
-                    activities += temp1.activities.Count;
+                    activities += chapterData.activities.Count;
                 }
                 else
                 {
@@ -167,12 +167,12 @@ public class LevelGoalsController : GenericPopup
                     progressBars[i].handleUnlockAnimation(0);
                 }
 
-				Debug.Log (temp1.stars);
+				Debug.Log (chapterData.stars);
                 progressBars[i].reset();
-                progressBars[i].setScore(temp1.points);
-                progressBars[i].setStars(temp1.stars);
-                progressBars[i].Initialize(temp1.activities.Count);
-                progressBars[i].positiveFeedback(temp1.done);
+                progressBars[i].setScore(chapterData.points);
+                progressBars[i].setStars(chapterData.stars);
+                progressBars[i].Initialize(chapterData.activities.Count);
+                progressBars[i].positiveFeedback(chapterData.done);
             }
             else
             {                

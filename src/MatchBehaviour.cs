@@ -77,8 +77,8 @@ public class MatchBehaviour : MonoBehaviour
         {
             // Converts pixels to world units for an orthographic camera. For example, a size of 5
             // on a 1000-pixel screen gives 0.01 per pixel.
-            Vector3 delta1 = delta * (Camera.main.orthographicSize * 2f / Screen.height);
-            transform.localPosition += delta1;
+            Vector3 worldDelta = delta * (Camera.main.orthographicSize * 2f / Screen.height);
+            transform.localPosition += worldDelta;
         }
     }
 

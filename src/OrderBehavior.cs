@@ -75,8 +75,8 @@ public class OrderBehavior : MonoBehaviour {
 
         // Converts screen pixels to world units for an orthographic camera: 2 × orthographicSize
         // units span Screen.height pixels.
-        Vector3 pos = delta * (Camera.main.orthographicSize * 2 / Screen.height);
-        transform.localPosition += pos;
+        Vector3 worldDelta = delta * (Camera.main.orthographicSize * 2 / Screen.height);
+        transform.localPosition += worldDelta;
     }
 
     private void OnDragEnd() {

@@ -46,11 +46,11 @@ public class PopupControlBehaviour : MonoBehaviour
 
         // Each prefab must carry a GenericPopup; two prefabs of the same concrete type make Add
         // throw here in Awake.
-        foreach (GameObject aux in GenericPopups)
+        foreach (GameObject popupPrefab in GenericPopups)
         {
             // GetType gives the runtime subclass, so ShowPopup<T> must ask for that exact type,
             // not a base class.
-            genericPopupsHash.Add(aux.GetComponent<GenericPopup>().GetType(), aux);
+            genericPopupsHash.Add(popupPrefab.GetComponent<GenericPopup>().GetType(), popupPrefab);
         }
 
         if(HasCheckPromotionPopup)
@@ -69,32 +69,32 @@ public class PopupControlBehaviour : MonoBehaviour
 
     public void ShowPopup(string title, string text, string button1Text, ClickDelegate button1Delegate, string button2Text, ClickDelegate button2Delegate, List<ImageInfo> images, bool close)
     {
-        GameObject temp = Instantiate(Popup) as GameObject;
+        GameObject popup = Instantiate(Popup) as GameObject;
 
-        temp.transform.parent = this.gameObject.transform;
+        popup.transform.parent = this.gameObject.transform;
 
-        temp.transform.localScale = Vector3.one;
+        popup.transform.localScale = Vector3.one;
         
-        UIAnchor anchor = temp.GetComponent<UIAnchor>();
+        UIAnchor anchor = popup.GetComponent<UIAnchor>();
         // The anchor needs the camera found above it in the hierarchy, so the parent has to be set
         // first.
-        anchor.uiCamera = NGUITools.FindInParents<Camera>(temp);
+        anchor.uiCamera = NGUITools.FindInParents<Camera>(popup);
         // RequireReceiver logs an error if no component on the popup handles Show.
-        temp.SendMessage("Show", SendMessageOptions.RequireReceiver);
+        popup.SendMessage("Show", SendMessageOptions.RequireReceiver);
 
-        temp.GetComponent<UIPopup>().SetData(title, text, button1Text, button1Delegate, button2Text, button2Delegate, images, close);
+        popup.GetComponent<UIPopup>().SetData(title, text, button1Text, button1Delegate, button2Text, button2Delegate, images, close);
     }
 
     public UIAlertPopup ShowAlertPopup(string title, string text, string button1Text, ClickDelegate button1Delegate, string button2Text, ClickDelegate button2Delegate, Action onDestroy)
     {
-        GameObject temp = Instantiate(AlertPopup) as GameObject;
-        temp.transform.parent = this.gameObject.transform;
-        temp.transform.localScale = Vector3.one;
+        GameObject popup = Instantiate(AlertPopup) as GameObject;
+        popup.transform.parent = this.gameObject.transform;
+        popup.transform.localScale = Vector3.one;
         // Pushes the alert forward in z so it draws in front of other popups.
-        temp.transform.localPosition = new Vector3(0f, 0f, -600f);
-        temp.SendMessage("Show", SendMessageOptions.RequireReceiver);
+        popup.transform.localPosition = new Vector3(0f, 0f, -600f);
+        popup.SendMessage("Show", SendMessageOptions.RequireReceiver);
 
-        UIAlertPopup alertPopup = temp.GetComponent<UIAlertPopup>();
+        UIAlertPopup alertPopup = popup.GetComponent<UIAlertPopup>();
         alertPopup.SetData(title, text, button1Text, button1Delegate, button2Text, button2Delegate, onDestroy);
 
         return alertPopup;
@@ -102,17 +102,17 @@ public class PopupControlBehaviour : MonoBehaviour
 
     public GameObject ShowLifePopup(bool retry)
     {
-        GameObject temp = Instantiate(LifePopup) as GameObject;
-        temp.transform.parent = this.gameObject.transform;
-        temp.transform.localScale = Vector3.one;
-        temp.transform.localPosition = new Vector3(0f, 0f, -400f);
+        GameObject popup = Instantiate(LifePopup) as GameObject;
+        popup.transform.parent = this.gameObject.transform;
+        popup.transform.localScale = Vector3.one;
+        popup.transform.localPosition = new Vector3(0f, 0f, -400f);
         if (retry)
         {
             // Applied before Show so that Show already sees the retry state.
-            temp.BroadcastMessage("SetRetry", SendMessageOptions.RequireReceiver);
+            popup.BroadcastMessage("SetRetry", SendMessageOptions.RequireReceiver);
         }
-        temp.SendMessage("Show", SendMessageOptions.RequireReceiver);
-        return temp;
+        popup.SendMessage("Show", SendMessageOptions.RequireReceiver);
+        return popup;
     }
 
     public void ShowPromotionalBlackFriday()
@@ -121,12 +121,12 @@ public class PopupControlBehaviour : MonoBehaviour
 
     public T ShowPopup<T>(GameObject prefab) where T : GenericPopup
     {
-        GameObject temp = Instantiate(prefab) as GameObject;
-        temp.transform.parent = this.gameObject.transform;
-        temp.transform.localScale = Vector3.one;
-        temp.transform.localPosition = Vector3.zero;
+        GameObject popup = Instantiate(prefab) as GameObject;
+        popup.transform.parent = this.gameObject.transform;
+        popup.transform.localScale = Vector3.one;
+        popup.transform.localPosition = Vector3.zero;
 
-        return temp.GetComponent<T>();
+        return popup.GetComponent<T>();
     }
 
     public T ShowPopup<T>() where T : GenericPopup

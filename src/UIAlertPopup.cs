@@ -144,11 +144,11 @@ public class UIAlertPopup : GenericPopup
         // of 160.
         baseText.GetComponent<UISprite>().height = delta + 100;
 
-        Vector3 temp = button1.localPosition;
+        Vector3 position = button1.localPosition;
         // Buttons move down by the text height so they sit below the message.
-        button1.localPosition = new Vector3(temp.x, temp.y - delta, temp.z);
-        temp = button2.localPosition;
-        button2.localPosition = new Vector3(temp.x, temp.y - delta, temp.z);
+        button1.localPosition = new Vector3(position.x, position.y - delta, position.z);
+        position = button2.localPosition;
+        button2.localPosition = new Vector3(position.x, position.y - delta, position.z);
 
 
         yield return null;
@@ -169,8 +169,8 @@ public class UIAlertPopup : GenericPopup
 
             button1.gameObject.SetActive(true);
 
-            Vector3 temp = button1.localPosition;
-            button1.localPosition = new Vector3(0, temp.y, temp.z);
+            Vector3 position = button1.localPosition;
+            button1.localPosition = new Vector3(0, position.y, position.z);
         }
         else
         {

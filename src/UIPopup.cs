@@ -194,15 +194,15 @@ public class UIPopup : GenericPopup
 
             foreach(ImageInfo image in images)
             {
-                GameObject temp = Instantiate(ImagePrefab) as GameObject;
+                GameObject imageObject = Instantiate(ImagePrefab) as GameObject;
 
-                temp.transform.parent = imageTransform;
+                imageObject.transform.parent = imageTransform;
 
-                temp.transform.localScale = Vector3.one;
+                imageObject.transform.localScale = Vector3.one;
 
-                temp.transform.localPosition = Vector3.zero;
+                imageObject.transform.localPosition = Vector3.zero;
                 
-                UISprite sprite = temp.transform.Find("Sprite").GetComponent<UISprite>(); 
+                UISprite sprite = imageObject.transform.Find("Sprite").GetComponent<UISprite>(); 
                 
                 sprite.spriteName = image.ImagePath;
 
@@ -220,7 +220,7 @@ public class UIPopup : GenericPopup
                 
                 sprite.transform.localScale = imageScale;
                 
-                UILabel label = temp.transform.Find("Label").GetComponent<UILabel>();
+                UILabel label = imageObject.transform.Find("Label").GetComponent<UILabel>();
 
                 string finalText = image.Ammount.ToString();
 
